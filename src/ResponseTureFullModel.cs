@@ -1,0 +1,10 @@
+namespace CheckLibrary
+{
+    /// <summary>
+    /// Reply whose data may be null when the service returns none.
+    /// </summary>
+    internal class ResponseTureFullModel : ResponseModel
+    {
+        public t_checktool_trustfull data { set; get; }
+    }
+}
