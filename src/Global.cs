@@ -80,12 +80,11 @@ namespace CheckLibrary
             CheckRuleExecRateTimer.Elapsed += CheckRuleExecRateTimer_Elapsed;
             CheckRuleExecRateTimer.Start();
 
-            // This timer is never started here, so the online refresh-rate lookup runs only if
-            // something else starts it.
             RefreshRateValueOnlineUpdateTimer = new System.Timers.Timer();
             RefreshRateValueOnlineUpdateTimer.AutoReset = true;
             RefreshRateValueOnlineUpdateTimer.Interval = 1800000;//30分钟
             RefreshRateValueOnlineUpdateTimer.Elapsed += RefreshRateValueOnlineUpdateTimer_Elapsed;
+            RefreshRateValueOnlineUpdateTimer.Start();
 
         }
 
