@@ -44,10 +44,16 @@ namespace CheckService
         /// </summary>
         public List<t_checktool_list> List { set; get; }
 
+        /// <summary>
+        /// 采集结果
+        /// </summary>
+        public List<t_checktool_collect> Collects { set; get; }
+
         public StandInService(string prefix, string rulesFile)
         {
             Rules = JsonConvert.DeserializeObject<RulesFile>(File.ReadAllText(rulesFile));
             List = new List<t_checktool_list>();
+            Collects = new List<t_checktool_collect>();
             listener.Prefixes.Add(prefix);
             listener.Start();
             new Thread(Listen) { IsBackground = true }.Start();
@@ -90,6 +96,8 @@ namespace CheckService
                     int value;
                     Rules.settings.TryGetValue((string)JObject.Parse(body)["key"], out value);
                     return new ResponseDataModel { data = value };
+                case "SaveDataCollect_V2":
+                    return Save(JsonConvert.DeserializeObject<DataCollectModelV2>(body));
                 default:
                     return null;
             }
@@ -117,6 +125,46 @@ namespace CheckService
                 ret.data.Add(rule);
             }
             return ret;
+        }
+
+        /// <summary>
+        /// 新增执行记录（新 pkid），按标志更新已有记录，保存采集结果；每行打印到控制台
+        /// </summary>
+        private ResponseModel Save(DataCollectModelV2 data)
+        {
+            foreach (t_checktool_list row in data.listInsert)
+            {
+                row.pkid = List.Count + 1;
+                List.Add(row);
+                Console.WriteLine("list insert: " + JsonConvert.SerializeObject(row));
+            }
+            foreach (CheckListUpdateModel update in data.listUpdate)
+            {
+                t_checktool_list row = List.FirstOrDefault(r => r.pkid == update.pkid);
+                if (row == null)
+                {
+                    continue;
+                }
+                if (update.needUpdateExecFlag == "1")
+                {
+                    row.execFlag = update.execFlag;
+                }
+                if (update.needUpdateDbV == "1")
+                {
+                    row.db_v = update.db_v;
+                }
+                if (update.needUpdateTime == "1")
+                {
+                    row.operdate = DateTime.Now;
+                }
+                Console.WriteLine("list update: " + JsonConvert.SerializeObject(row));
+            }
+            foreach (t_checktool_collect row in data.collectInsert)
+            {
+                Collects.Add(row);
+                Console.WriteLine("collect: " + JsonConvert.SerializeObject(row));
+            }
+            return new ResponseModel();
         }
 
         public void Dispose()
