@@ -73,11 +73,7 @@ namespace CheckService
                     return;
                 }
                 string body = new StreamReader(context.Request.InputStream, Encoding.UTF8).ReadToEnd();
-                object reply;
-                lock (this)
-                {
-                    reply = Answer(context.Request.Url.AbsolutePath.Trim('/'), body);
-                }
+                object reply = Answer(context.Request.Url.AbsolutePath.Trim('/'), body);
                 byte[] bytes = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(reply));
                 context.Response.StatusCode = reply == null ? 404 : 200;
                 context.Response.ContentType = "application/json";
