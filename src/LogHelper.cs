@@ -27,10 +27,11 @@ namespace CheckLibrary
             {
                 lock (locker)
                 {
+                    DateTime now = DateTime.Now;
                     string path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Log");
                     Directory.CreateDirectory(path);
-                    File.AppendAllText(Path.Combine(path, DateTime.Now.ToString("yyyyMMdd") + ".txt"),
-                        DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + " " + action + ": " + message + Environment.NewLine);
+                    File.AppendAllText(Path.Combine(path, now.ToString("yyyyMMdd") + ".txt"),
+                        now.ToString("yyyy-MM-dd HH:mm:ss") + " " + action + ": " + message + Environment.NewLine);
                 }
             }
             catch (Exception)
