@@ -89,19 +89,43 @@ namespace CheckLibrary
         }
 
         /// <summary>
+        /// StopTimer 之后为 true，正在执行的定时器处理完后不再重新启动
+        /// </summary>
+        private static bool TimerStopped = false;
+        private static readonly object TimerLocker = new object();
+
+        /// <summary>
         /// 停止规则缓存定时器
         /// </summary>
         public static void StopTimer()
         {
-            CheckLocalRuleCacheTimer.Enabled = false;
-            CheckRuleExecRateTimer.Enabled = false;
+            lock (TimerLocker)
+            {
+                TimerStopped = true;
+                CheckLocalRuleCacheTimer.Enabled = false;
+                CheckRuleExecRateTimer.Enabled = false;
 
-            RefreshRateValueOnlineUpdateTimer.Enabled = false;
+                RefreshRateValueOnlineUpdateTimer.Enabled = false;
+            }
+        }
+
+        /// <summary>
+        /// 定时器处理完后重新启动；StopTimer 之后不再启动
+        /// </summary>
+        private static void RestartTimer(System.Timers.Timer timer)
+        {
+            lock (TimerLocker)
+            {
+                if (!TimerStopped)
+                {
+                    timer.Start();
+                }
+            }
         }
 
         /// <summary>
         /// Stops its own timer while working so a slow pass cannot overlap the next tick; both
-        /// paths restart it.
+        /// paths restart it unless StopTimer was called meanwhile.
         /// </summary>
         private static void CheckRuleExecRateTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
@@ -110,19 +134,23 @@ namespace CheckLibrary
                 CheckRuleExecRateTimer.Stop();
 
                 List<CheckToolRuleModelV2> rulelist = new List<CheckToolRuleModelV2>();
-                foreach (var item in ProductRuleCacheList)
+                // Locked against a cache refresh, which carries these counters over to new copies.
+                lock (ProductRuleCacheList)
                 {
-                    var key = item.Key;
-                    var info = item.Value;
-                    // Mutates the cached object in place; the clone below keeps the runner's copy
-                    // apart from later counter changes.
-                    info.timer = info.timer + 1;
-                    // An execRate of zero or less makes the rule due on every tick.
-                    if (info.timer >= info.execRate || info.donow == "1")
+                    foreach (var item in ProductRuleCacheList)
                     {
-                        rulelist.Add(GeneralHelper.Clone<CheckToolRuleModelV2>(info));
-                        info.timer = 0;
-                        info.donow = "0";
+                        var key = item.Key;
+                        var info = item.Value;
+                        // Mutates the cached object in place; the clone below keeps the runner's copy
+                        // apart from later counter changes.
+                        info.timer = info.timer + 1;
+                        // An execRate of zero or less makes the rule due on every tick.
+                        if (info.timer >= info.execRate || info.donow == "1")
+                        {
+                            rulelist.Add(GeneralHelper.Clone<CheckToolRuleModelV2>(info));
+                            info.timer = 0;
+                            info.donow = "0";
+                        }
                     }
                 }
 
@@ -132,13 +160,13 @@ namespace CheckLibrary
                     RunCheck.BeginInvoke(rulelist, null, "RunCheck");
                 }
 
-                CheckRuleExecRateTimer.Start();
+                RestartTimer(CheckRuleExecRateTimer);
             }
             catch (Exception ex)
             {
                 // Exceptions are swallowed; the timer restarts so one bad pass does not stop
                 // scheduling.
-                CheckRuleExecRateTimer.Start();
+                RestartTimer(CheckRuleExecRateTimer);
             }
         }
 
@@ -158,12 +186,12 @@ namespace CheckLibrary
                     RefreshLocalRulesCache();
                 }
 
-                CheckLocalRuleCacheTimer.Start();
+                RestartTimer(CheckLocalRuleCacheTimer);
             }
             catch (Exception ex)
             {
                 LogHelper.Logger(ex.Message);
-                CheckLocalRuleCacheTimer.Start();
+                RestartTimer(CheckLocalRuleCacheTimer);
             }
         }
 
@@ -186,11 +214,12 @@ namespace CheckLibrary
                     LogHelper.WriteTextLog("local_rule_refresh_rate", refreshRate.ToString());
                 }
 
-                RefreshRateValueOnlineUpdateTimer.Start();
+                RestartTimer(RefreshRateValueOnlineUpdateTimer);
             }
             catch (Exception e0)
             {
-                RefreshRateValueOnlineUpdateTimer.Start();
+                LogHelper.Logger(e0.Message);
+                RestartTimer(RefreshRateValueOnlineUpdateTimer);
             }
         }
 
@@ -252,29 +281,33 @@ namespace CheckLibrary
                     //获取query params 列表
                     var newlist = ret.data;
 
-                    //获取当前LocalRulse的列表
-                    foreach (var item in ProductRuleCacheList)
+                    // Copy and swap under the exec-rate tick's lock, so no tick falls between them.
+                    lock (ProductRuleCacheList)
                     {
-                        // Carries each rule's elapsed-minute counter and pending donow over to the
-                        // new copy, so a refresh does not reset its schedule.
-                        var q = newlist.FirstOrDefault(e => e.ruleId == item.Value.ruleId);
-                        if (q != null)
+                        //获取当前LocalRulse的列表
+                        foreach (var item in ProductRuleCacheList)
                         {
-                            q.timer = item.Value.timer;
-                            q.donow = item.Value.donow;
+                            // Carries each rule's elapsed-minute counter and pending donow over to the
+                            // new copy, so a refresh does not reset its schedule.
+                            var q = newlist.FirstOrDefault(e => e.ruleId == item.Value.ruleId);
+                            if (q != null)
+                            {
+                                q.timer = item.Value.timer;
+                                q.donow = item.Value.donow;
+                            }
                         }
-                    }
 
-                    if (newlist.Count > 0)
-                    {
-                        // Clearing then re-adding is not atomic; the exec-rate timer can briefly
-                        // see a partly filled cache.
-                        ProductRuleCacheList.Clear();
-                        foreach (var item in newlist)
+                        if (newlist.Count > 0)
                         {
-                            // TryAdd keeps the first rule for a duplicated ruleId and drops the
-                            // rest.
-                            ProductRuleCacheList.TryAdd(item.ruleId, item);
+                            // Clearing then re-adding happens under the lock, so the exec-rate
+                            // timer never sees a partly filled cache.
+                            ProductRuleCacheList.Clear();
+                            foreach (var item in newlist)
+                            {
+                                // TryAdd keeps the first rule for a duplicated ruleId and drops the
+                                // rest.
+                                ProductRuleCacheList.TryAdd(item.ruleId, item);
+                            }
                         }
                     }
 
@@ -293,8 +326,9 @@ namespace CheckLibrary
             }
             catch (Exception e)
             {
-                // On error, stamp the time and use 120 minutes so a failing service is retried
-                // after two hours rather than every minute.
+                // On error, log it, stamp the time and use 120 minutes so a failing service is
+                // retried after two hours rather than every minute.
+                LogHelper.Logger(e.Message);
                 ProductRuleRefreshRate = 120;
                 LatestRefreshTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
                 LatestRefreshTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
