@@ -139,7 +139,6 @@ namespace CheckLibrary
                 {
                     foreach (var item in ProductRuleCacheList)
                     {
-                        var key = item.Key;
                         var info = item.Value;
                         // Mutates the cached object in place; the clone below keeps the runner's copy
                         // apart from later counter changes.
@@ -162,7 +161,7 @@ namespace CheckLibrary
 
                 RestartTimer(CheckRuleExecRateTimer);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 // Exceptions are swallowed; the timer restarts so one bad pass does not stop
                 // scheduling.
@@ -216,9 +215,9 @@ namespace CheckLibrary
 
                 RestartTimer(RefreshRateValueOnlineUpdateTimer);
             }
-            catch (Exception e0)
+            catch (Exception ex)
             {
-                LogHelper.Logger(e0.Message);
+                LogHelper.Logger(ex.Message);
                 RestartTimer(RefreshRateValueOnlineUpdateTimer);
             }
         }
@@ -257,7 +256,7 @@ namespace CheckLibrary
                     needRefresh = true;
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
             }
             return needRefresh;
@@ -330,7 +329,6 @@ namespace CheckLibrary
                 // retried after two hours rather than every minute.
                 LogHelper.Logger(e.Message);
                 ProductRuleRefreshRate = 120;
-                LatestRefreshTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
                 LatestRefreshTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
                 res = false;
             }
