@@ -8,8 +8,7 @@ namespace CheckLibrary
     {
         public CheckReqParam()
         {
-            // Matches SqlServerType.SQLServer_MSSQL; keep the two values in step.
-            ServerType = "MsSql";
+            ServerType = SqlServerType.SQLServer_MSSQL;
             isDemo = false;
             AppId = "";
         }
