@@ -2,9 +2,9 @@ using System;
 
 namespace CheckLibrary
 {
-    //
-    // Summary:
-    //     mst_tool_check数据列表
+    /// <summary>
+    /// mst_tool_check数据列表
+    /// </summary>
     internal class t_checktool_list
     {
         /// <summary>
