@@ -13,7 +13,7 @@ namespace CheckService
         {
             string prefix = args.Length > 0 ? args[0] : "http://127.0.0.1:5080/";
             new StandInService(prefix, Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "rules.json"));
-            Console.WriteLine("Check service stand-in listening on " + prefix + "");
+            Console.WriteLine("Check service stand-in listening on " + prefix);
             Thread.Sleep(Timeout.Infinite);
         }
     }
